@@ -110,4 +110,11 @@ namespace Enterprise.Diagnostics
         void Fatal(object message, int eventId, Exception exception = null, MethodBase callingMethod = null);
         void Fatal(object message, int eventId, short categoryId, Exception exception = null, MethodBase callingMethod = null);
     }
+
+    /// <summary>
+    /// ILogSecurityEvent interface is the ILogEvent that security loggers are exposed through; it adds no members.
+    /// </summary>
+    public interface ILogSecurityEvent : ILogEvent
+    {
+    }
 }
