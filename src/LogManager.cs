@@ -185,7 +185,7 @@ namespace Enterprise.Diagnostics
                 frame = new StackFrame(1);
                 if (frame == null)
                 {
-                    LogLog.Error("Unable to get calling method name. StackTrace().GetFrame(1) is null.");
+                    LogLog.Error(typeof(LogManager), "Unable to get calling method name. StackTrace().GetFrame(1) is null.");
                     return null;
                 }
             }
@@ -195,7 +195,7 @@ namespace Enterprise.Diagnostics
             var callingMethod = frame.GetMethod();
             if (callingMethod == null)
             {
-                LogLog.Error("Unable to get calling method name. StackFrame().GetMethod() is null.");
+                LogLog.Error(typeof(LogManager), "Unable to get calling method name. StackFrame().GetMethod() is null.");
                 return null;
             }
 
