@@ -323,7 +323,8 @@ namespace Enterprise.Diagnostics
 			}
 			catch (Exception)
 			{
-				return -1;
+				// Nothing could be read: 0 tells the caller that the stream has ended.
+				return 0;
 			}
 		}
 

@@ -90,6 +90,7 @@ namespace Enterprise.Diagnostics.Tests
             stream.Close();
 
             Assert.False(stream.IsOverQuota);
+            Assert.Equal(0, stream.Read(new byte[4], 0, 4));
             Assert.Empty(Directory.GetFileSystemEntries(folder));
         }
     }
