@@ -18,17 +18,17 @@ namespace Enterprise.Diagnostics
             // If there are any classes that inherit from another and don't contain
             // a particular function, such as those that inherit the default Dispose 
             // method, then we specifically want the declaring type.
-            if (method.ReflectedType != null)
+            if (method.DeclaringType != null)
             {
-                // ReflectedType is the type the method was obtained through, which can be a
-                // subclass of the type that declares it.
-                return method.ReflectedType.FullName;
+                // DeclaringType is the type that declares the method, even when it was obtained
+                // through a subclass.
+                return method.DeclaringType.FullName;
             }
             else
             {
                 // Throws NullReferenceException when both types are null, as with global module
                 // methods; a null method also throws here, unlike GetMethodName.
-                return method.DeclaringType.FullName;
+                return method.ReflectedType.FullName;
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using Xunit;
 
@@ -18,6 +19,7 @@ namespace Enterprise.Diagnostics.Tests
             MethodBase method = MethodBase.GetCurrentMethod();
             Assert.Equal("Naming()", method.GetMethodName());
             Assert.Equal(typeof(ExtensionsTests).FullName, method.GetMethodType());
+            Assert.Equal("System.IO.Stream", typeof(MemoryStream).GetMethod("Dispose", Type.EmptyTypes).GetMethodType());
             Assert.Equal(".ctor()", typeof(ExtensionsTests).GetConstructor(Type.EmptyTypes).GetMethodName());
             Assert.Equal("", ((MethodBase)null).GetMethodName());
         }
