@@ -82,15 +82,20 @@ namespace Enterprise.Diagnostics
             return new SecurityLogger(logger.Logger, type);
         }
 
+        private static readonly object configLock = new object();
+
         private static void TurnOnXmlConfig()
         {
-            // Checks and sets the flag without a lock, so two threads creating their first loggers
-            // together may both run Configure.
-            if (!configXMLRead)
+            // The flag is checked and set under a lock, so two threads creating their first loggers
+            // together run Configure only once.
+            lock (configLock)
             {
-                // Reads log4net settings from the application's configuration file.
-                log4net.Config.XmlConfigurator.Configure();
-                configXMLRead = true;
+                if (!configXMLRead)
+                {
+                    // Reads log4net settings from the application's configuration file.
+                    log4net.Config.XmlConfigurator.Configure();
+                    configXMLRead = true;
+                }
             }
         }
 
