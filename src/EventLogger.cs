@@ -280,8 +280,8 @@ namespace Enterprise.Diagnostics {
 			// Layouts and appenders read these values under the exact keys "EventID" and
 			// "CategoryID". They are stored as a boxed int and a boxed short. A repeated call
 			// overwrites them.
-			loggingEvent.Properties["EventID"] = eventId;
-			loggingEvent.Properties["CategoryID"] = categoryId;
+			loggingEvent.Properties[LogProperties.EventID] = eventId;
+			loggingEvent.Properties[LogProperties.CategoryID] = categoryId;
 		}
 
 		/// <summary>Writes the log with EventID property</summary>

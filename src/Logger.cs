@@ -295,11 +295,11 @@ namespace Enterprise.Diagnostics {
 		protected virtual void AddMethodProperties(LoggingEvent loggingEvent, String TypeName, MethodBase callingMethod) {
 			// "type" is always set from this logger. "method" is set only when a calling method is
 			// known, so layouts must tolerate its absence.
-			loggingEvent.Properties["type"] = this.TypeName;
+			loggingEvent.Properties[LogProperties.TYPE] = this.TypeName;
 			if (callingMethod != null) {
 				// The method name is padded so that the type and method columns line up at 70
 				// characters.
-				loggingEvent.Properties["method"] = AlignUnifiedColumns(this.TypeName, callingMethod.GetMethodName());
+				loggingEvent.Properties[LogProperties.METHOD] = AlignUnifiedColumns(this.TypeName, callingMethod.GetMethodName());
 			}
 		}
 
