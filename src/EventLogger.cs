@@ -28,7 +28,7 @@ namespace Enterprise.Diagnostics {
 		public void Verbose(object message, int eventId, Exception ex, MethodBase callingMethod = null) {
 			// The category defaults to 0. The caller is resolved here so that the five-argument
 			// overload, one frame deeper, does not look it up itself.
-			Verbose(message, eventId, 0, ex, callingMethod ?? LogManager.GetCallingMethod(2));
+			Verbose(message, eventId, LogConstants.DefaultCategoryId, ex, callingMethod ?? LogManager.GetCallingMethod(2));
 		}
 
 		/// <summary>
@@ -66,7 +66,7 @@ namespace Enterprise.Diagnostics {
 		public void Trace(object message, int eventId, Exception ex, MethodBase callingMethod = null) {
 			// The category defaults to 0, and the caller is resolved at this level before
 			// forwarding.
-			Trace(message, eventId, 0, ex, callingMethod ?? LogManager.GetCallingMethod(2));
+			Trace(message, eventId, LogConstants.DefaultCategoryId, ex, callingMethod ?? LogManager.GetCallingMethod(2));
 		}
 
 		/// <summary>
@@ -102,7 +102,7 @@ namespace Enterprise.Diagnostics {
 		public void Debug(object message, int eventId, Exception ex, MethodBase callingMethod = null) {
 			// The category defaults to 0, and the caller is resolved here rather than in the
 			// overload it forwards to.
-			Debug(message, eventId, 0, ex, callingMethod ?? LogManager.GetCallingMethod(2));
+			Debug(message, eventId, LogConstants.DefaultCategoryId, ex, callingMethod ?? LogManager.GetCallingMethod(2));
 		}
 
 		/// <summary>
@@ -138,7 +138,7 @@ namespace Enterprise.Diagnostics {
 		public void Info(object message, int eventId, Exception ex, MethodBase callingMethod = null) {
 			// The category defaults to 0, and the caller is resolved here rather than in the
 			// overload it forwards to.
-			Info(message, eventId, 0, ex, callingMethod ?? LogManager.GetCallingMethod(2));
+			Info(message, eventId, LogConstants.DefaultCategoryId, ex, callingMethod ?? LogManager.GetCallingMethod(2));
 		}
 
 		/// <summary>
@@ -174,7 +174,7 @@ namespace Enterprise.Diagnostics {
 		public void Warn(object message, int eventId, Exception ex, MethodBase callingMethod = null) {
 			// The category defaults to 0, and the caller is resolved here rather than in the
 			// overload it forwards to.
-			Warn(message, eventId, 0, ex, callingMethod ?? LogManager.GetCallingMethod(2));
+			Warn(message, eventId, LogConstants.DefaultCategoryId, ex, callingMethod ?? LogManager.GetCallingMethod(2));
 		}
 
 		/// <summary>
@@ -210,7 +210,7 @@ namespace Enterprise.Diagnostics {
 		public void Error(object message, int eventId, Exception ex, MethodBase callingMethod = null) {
 			// The category defaults to 0, and the caller is resolved here rather than in the
 			// overload it forwards to.
-			Error(message, eventId, 0, ex, callingMethod ?? LogManager.GetCallingMethod(2));
+			Error(message, eventId, LogConstants.DefaultCategoryId, ex, callingMethod ?? LogManager.GetCallingMethod(2));
 		}
 
 		/// <summary>
@@ -246,7 +246,7 @@ namespace Enterprise.Diagnostics {
 		public void Fatal(object message, int eventId, Exception ex, MethodBase callingMethod = null) {
 			// The category defaults to 0, and the caller is resolved here rather than in the
 			// overload it forwards to.
-			Fatal(message, eventId, 0, ex, callingMethod ?? LogManager.GetCallingMethod(2));
+			Fatal(message, eventId, LogConstants.DefaultCategoryId, ex, callingMethod ?? LogManager.GetCallingMethod(2));
 		}
 
 		/// <summary>
@@ -276,7 +276,7 @@ namespace Enterprise.Diagnostics {
 		/// <param name="loggingEvent">日志事件实例</param>
 		/// <param name="eventId">事件标识</param>
 		/// <param name="categoryId">分类标识</param>
-		protected virtual void AddEventLogProperties(LoggingEvent loggingEvent, int eventId, short categoryId = 0) {
+		protected virtual void AddEventLogProperties(LoggingEvent loggingEvent, int eventId, short categoryId = LogConstants.DefaultCategoryId) {
 			// Layouts and appenders read these values under the exact keys "EventID" and
 			// "CategoryID". They are stored as a boxed int and a boxed short. A repeated call
 			// overwrites them.
