@@ -311,8 +311,7 @@ namespace Enterprise.Diagnostics {
 		protected LoggingEvent CreateLoggingEvent(Level level, Object message, Exception ex) {
 			// log4net uses this type as the stack boundary when it works out caller location
 			// information for the event.
-			var loggingEvent = new LoggingEvent(ThisDeclaringType, InnerLogger.Repository, InnerLogger.Name, level, message, ex);
-			return loggingEvent;
+			return new LoggingEvent(ThisDeclaringType, InnerLogger.Repository, InnerLogger.Name, level, message, ex);
 		}
 
 		/// <summary>The fully qualified name of the logger type.</summary>
