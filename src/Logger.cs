@@ -292,7 +292,7 @@ namespace Enterprise.Diagnostics {
 		/// <param name="loggingEvent">The logging event to modify</param>
 		/// <param name="typeName">The type name of the method</param>
 		/// <param name="callingMethod">The method object that calls the logger method</param>
-		protected virtual void AddMethodProperties(LoggingEvent loggingEvent, String TypeName, MethodBase callingMethod) {
+		protected virtual void AddMethodProperties(LoggingEvent loggingEvent, String typeName, MethodBase callingMethod) {
 			// "type" is always set from this logger. "method" is set only when a calling method is
 			// known, so layouts must tolerate its absence.
 			loggingEvent.Properties[LogProperties.TYPE] = this.TypeName;
