@@ -271,11 +271,11 @@ namespace Enterprise.Diagnostics {
 		}
 
 		/// <summary>
-		/// 添加事件日志属性
+		/// Add event log properties
 		/// </summary>
-		/// <param name="loggingEvent">日志事件实例</param>
-		/// <param name="eventId">事件标识</param>
-		/// <param name="categoryId">分类标识</param>
+		/// <param name="loggingEvent">The logging event to modify</param>
+		/// <param name="eventId">The event identifier</param>
+		/// <param name="categoryId">The category id</param>
 		protected virtual void AddEventLogProperties(LoggingEvent loggingEvent, int eventId, short categoryId = LogConstants.DefaultCategoryId) {
 			// Layouts and appenders read these values under the exact keys "EventID" and
 			// "CategoryID". They are stored as a boxed int and a boxed short. A repeated call
@@ -291,7 +291,7 @@ namespace Enterprise.Diagnostics {
 		/// <param name="categoryId">The category ID.</param>
 		/// <param name="ex">The exception to store.</param>
 		/// <param name="callingMethod">The method object that calls the logger method</param>
-		[SuppressMessage("Reliability", "CA2000:Dispose objects before losing scope", Justification = "LoggingEvent 没有需要释放的资源")]
+		[SuppressMessage("Reliability", "CA2000:Dispose objects before losing scope", Justification = "LoggingEvent holds no resources to release")]
 		protected virtual void Write(Level level, Object message, int eventId, short categoryId, Exception ex, MethodBase callingMethod) {
 			// Unlike Logger.Write, a null calling method throws ArgumentNullException here. There
 			// is no level check, so the caller decides whether to log.
